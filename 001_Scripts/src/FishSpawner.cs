@@ -219,7 +219,7 @@ public class FishSpawner : MonoSingleton<FishSpawner>
             delaytime = 0f;
         }
 
-        yield return new WaitForSecondsRealTime(delaytime);
+        yield return new WaitForSecondsRealtime(delaytime);
         GenerateLevel();
         LevelChanged.SafeInvoke(_currentLevel, _fishCounter.Values.Sum(), logIfNoCalls: true);
     }

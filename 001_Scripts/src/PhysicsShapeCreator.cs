@@ -103,7 +103,7 @@ public class PhysicsShapeCreator : MonoBehaviour
             color = _startingColor;
             color.a = alpha;
             _renderer.material.color = color;
-        }, TweenEases.EaseType.Linear, null, false);
+        }, TweenEases.EaseType.linear, null, false);
         IsActive = false;
         _startingColor = neutralColor; //Good default
     }

@@ -25,6 +25,7 @@ namespace Assets.Game.Scripts.Logic
             if (_counter >= Config.CombosToSpawnCurrency)
             {
                 _counter -= Config.CombosToSpawnCurrency;
+                SpawnCurrency();
             }
         }
 

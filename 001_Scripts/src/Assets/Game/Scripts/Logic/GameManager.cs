@@ -95,6 +95,7 @@ namespace Assets.Game.Scripts.Logic
 			GameLogic.CaughtBadFish -= OnCaughtBadFish;
 			GameLogic.CaughtFishMatch -= OnCaughtFishMatch;
 			GameLogic.FishCleared -= OnFishCleared;
+			ContinueScreen.Continue -= OnContinue;
 		}
 		
         private void OnCaughtFishMatch(Fish[] fish)

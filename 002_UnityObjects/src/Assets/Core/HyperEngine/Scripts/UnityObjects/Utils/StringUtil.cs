@@ -1,0 +1,10 @@
+namespace Assets.Core.HyperEngine.Scripts.UnityObjects.Utils
+{
+    public static class StringUtil
+    {
+        public static bool IsNullOrEmpty(string value)
+        {
+            return string.IsNullOrEmpty(value);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Utils
+{
+    public static class TweenEases
+    {
+        public enum EaseType
+        {
+            linear
+        }
+    }
+}
