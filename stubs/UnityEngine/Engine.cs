@@ -145,17 +145,19 @@ namespace UnityEngine
             {
                 buildingScene = null;
             }
-            foreach (var root in objects.Where(o => o.scene == index && o.transform.parent == null).ToList())
+            foreach (var root in SceneRoots(index))
             {
                 if (root.activeInHierarchy)
                     Activate(root);
             }
         }
 
+        static List<GameObject> SceneRoots(int index) => objects.Where(o => o.scene == index && o.transform.parent == null).ToList();
+
         static void UnloadScene(int index)
         {
             loadedScenes.Remove(index);
-            foreach (var root in objects.Where(o => o.scene == index && o.transform.parent == null).ToList())
+            foreach (var root in SceneRoots(index))
                 DestroyNow(root);
         }
 
