@@ -135,6 +135,7 @@ namespace Example
                     Image image => (image.sprite != null ? $" sprite {image.sprite.name}" : "") + (image.fillAmount < 1 ? $" fill {image.fillAmount:0.00}" : ""),
                     Button button => button.interactable ? " [button]" : " [button, not interactable]",
                     Toggle toggle => toggle.isOn ? " [on]" : " [off]",
+                    SpriteRenderer renderer when gameObject.CompareTag("Rock") => $" sprite {renderer.sprite.name}",
                     Fish fish => fish.isRock ? " rock" : $" fish group {fish.Group} size {fish.Size}",
                     CurrencyObject _ => " coin",
                     CollectionItem item => item.HasCollectible ? " owned" : " locked",

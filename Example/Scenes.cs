@@ -60,6 +60,7 @@ namespace Example
             var rock = World("Rock", prefabs, new Vector2(2, 2));
             rock.tag = "Rock";
             Add<Fish>(rock, ("isRock", true));
+            Add<RandomSprite>(rock, ("sprites", new[] { new Sprite { name = "Rock1" }, new Sprite { name = "Rock2" }, new Sprite { name = "Rock3" } }));
             var corner = World("Corner", prefabs, new Vector2(3, 3), false);
             corner.tag = "Corner";
             var coin = World("Coin", prefabs, new Vector2(1.5f, 1.5f)).AddComponent<CurrencyObject>();

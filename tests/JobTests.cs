@@ -197,6 +197,7 @@ public class LevelJobTests : GameTest
     {
         Launch(p => p.Level = 3);
         var rock = Object.FindObjectsOfType<Fish>().Single(f => f.isRock);
+        Assert.Contains(rock.GetComponent<SpriteRenderer>().sprite.name, new[] { "Rock1", "Rock2", "Rock3" });
         var steered = FishOf(0)[0];
         var free = FishOf(0)[1];
         Engine.SetField(steered, "_maxRotationDegrees", 0f);
