@@ -28,8 +28,6 @@ namespace Example
             Engine.Reset();
             if (seed.HasValue)
                 UnityEngine.Random.InitState(seed.Value);
-            Screen.width = 1080;
-            Screen.height = 1920;
             Scenes.Register(eventsUrl);
             SceneManager.LoadSceneAsync(0, LoadSceneMode.Additive);
             foreach (var method in typeof(SharedUi).Assembly.GetTypes()

@@ -8,8 +8,8 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
     }
 
     /// <summary>An orthographic camera looking along +z; the one tagged MainCamera is main.</summary>
