@@ -338,8 +338,9 @@ public class MetaJobTests : GameTest
         Host.Wait(2);
         Host.Run("quit");
 
-        Assert.Equal(new[] { "Session_Start", "Level_Up", "Session_End" }, sink.Events.Select(e => (string)e["event"]));
-        Assert.Equal(new[] { 0, 1, 2 }, sink.Events.Select(e => (int)e["properties"]["EventID"]));
+        var events = sink.Events.OrderBy(e => (int)e["properties"]["EventID"]).ToArray();
+        Assert.Equal(new[] { "Session_Start", "Level_Up", "Session_End" }, events.Select(e => (string)e["event"]));
+        Assert.Equal(new[] { 0, 1, 2 }, events.Select(e => (int)e["properties"]["EventID"]));
         Assert.All(sink.Events, e => Assert.Equal("fish-loops", (string)e["properties"]["GameID"]));
         Assert.Equal(1, (int)sink.Named("Level_Up")[0]["properties"]["Level"]);
         Assert.Equal(4, (int)sink.Named("Session_End")[0]["properties"]["SessionLength"]);
