@@ -19,7 +19,7 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 
-        public static float Distance(Vector2 a, Vector2 b) => (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
+        public static float Distance(Vector2 a, Vector2 b) => Vector3.Distance(a, b);
 
         public override string ToString() => $"({x:0.##}, {y:0.##})";
     }
