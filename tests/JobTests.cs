@@ -342,6 +342,7 @@ public class MetaJobTests : GameTest
         Assert.Equal(new[] { "Session_Start", "Level_Up", "Session_End" }, events.Select(e => (string)e["event"]));
         Assert.Equal(new[] { 0, 1, 2 }, events.Select(e => (int)e["properties"]["EventID"]));
         Assert.All(sink.Events, e => Assert.Equal("fish-loops", (string)e["properties"]["GameID"]));
+        Assert.NotNull(Assert.Single(sink.Events.Select(e => (string)e["properties"]["JellyID"]).Distinct()));
         Assert.Equal(1, (int)sink.Named("Level_Up")[0]["properties"]["Level"]);
         Assert.Equal(4, (int)sink.Named("Session_End")[0]["properties"]["SessionLength"]);
         Assert.Contains("[attribution] Level Reached: Player_Level=1", Output.ToString());

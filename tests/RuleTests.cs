@@ -171,7 +171,7 @@ public class MetaRuleTests : GameTest
     }
 
     [Fact]
-    public void Analytics_ClickBeforeAnyShowIsZero_SessionsCountAcrossLaunches_EventIdsRestart()
+    public void Analytics_ClickBeforeAnyShowIsZero_SessionsCountAcrossLaunches_EventIdsRestart_InstallIdKept()
     {
         using var sink = new EventSink();
         Launch(events: sink.Url);
@@ -183,5 +183,6 @@ public class MetaRuleTests : GameTest
         Assert.Equal(0, (int)sink.Named("Ad_Clicked").Single()["properties"]["Ad_Number"]);
         Assert.Equal(new[] { 1, 2 }, sink.Named("Session_Start").Select(e => (int)e["properties"]["SessionNumber"]));
         Assert.Equal(new[] { 0, 0 }, sink.Named("Session_Start").Select(e => (int)e["properties"]["EventID"]));
+        Assert.Single(sink.Named("Session_Start").Select(e => (string)e["properties"]["JellyID"]).Distinct());
     }
 }

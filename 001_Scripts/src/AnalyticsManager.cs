@@ -56,6 +56,9 @@ public static class AnalyticsManager {
 		_OS = SystemInfo.operatingSystem;
 		_version = Application.version;
 		_ip = Network.player.ipAddress;
+		// Made on the first launch and kept, like the session count, so every event names this install.
+		_jellyID = PlayerPrefs.GetString("JellyID", Guid.NewGuid().ToString());
+		PlayerPrefs.SetString("JellyID", _jellyID);
 
 		// Reference point for session length; pauses are subtracted separately.
 		startTime = Time.time;

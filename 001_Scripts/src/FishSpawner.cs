@@ -136,7 +136,7 @@ public class FishSpawner : MonoSingleton<FishSpawner>
             if(f == null) continue;
             if(f.CompareTag("Corner"))
                 continue;
-            if (f.isRock)
+            if (f.isRock || f.Group == -1)
                 continue;
             
             yield return new WaitForSeconds(1);

@@ -69,6 +69,7 @@ public class ScoreGainIndicator : MonoBehaviour
         var maxSizeFish = fish.OrderByDescending(f => f.Size).First();
         int scoreGain = ScoreLogic.GetScoreFromMatch(fish.Length);
         _followTarget = maxSizeFish.transform;
+        StopAllCoroutines();
         StartCoroutine(DisplayScore(scoreGain));
         enabled = true;
     }
