@@ -25,7 +25,7 @@ public abstract class AnalyticsEventBase
 				{"PlayerLevel", PlayerLevel},
 				{"SessionNumber", SessionID},
 				{"OperatingSystem", OS},
-				{"ApplicationPlatform", ApplicationPlatrofm},
+				{"ApplicationPlatform", ApplicationPlatform},
 				{"Version", Version},
 				{"UDID", UDID},
 				{"IDFA", IDFA},
@@ -39,5 +39,5 @@ public abstract class AnalyticsEventBase
 	public abstract string EventName { get; }
 
 	public string OS { get; set; }
-	public string ApplicationPlatrofm { get; set; }
+	public string ApplicationPlatform { get; set; }
 }

@@ -196,7 +196,7 @@ public static class AnalyticsManager {
 		
 		analyticsEvent.GameID = _gameID;
 		analyticsEvent.OS = _OS;
-		analyticsEvent.ApplicationPlatrofm = _applicationPlatform;
+		analyticsEvent.ApplicationPlatform = _applicationPlatform;
 		analyticsEvent.JellyID = _jellyID;
 
 
