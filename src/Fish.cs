@@ -103,7 +103,7 @@ public class Fish : MonoBehaviour {
 		if (!isRock) {
 			_originalScale = transform.localScale;
 		} else {
-			Group = -2;
+			Group = RockGroup;
 		}
 
 		_spriteRenderer = GetComponent<SpriteRenderer>();

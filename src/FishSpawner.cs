@@ -122,7 +122,7 @@ public class FishSpawner : MonoSingleton<FishSpawner>
     {
         //First check unbonused fish
         var fish = FindObjectsOfType<Fish>();
-        var unbonusedFish = fish.ToList().FindAll(c => c.isRock || c.Group == -1 );
+        var unbonusedFish = fish.ToList().FindAll(c => c.isRock || c.Group == Fish.BadFishGroup);
         foreach (var f in unbonusedFish)
         {
             f.FadeOut();
@@ -136,7 +136,7 @@ public class FishSpawner : MonoSingleton<FishSpawner>
             if(f == null) continue;
             if(f.CompareTag("Corner"))
                 continue;
-            if (f.isRock || f.Group == -1)
+            if (f.isRock || f.Group == Fish.BadFishGroup)
                 continue;
             
             yield return new WaitForSeconds(1);
@@ -196,7 +196,7 @@ public class FishSpawner : MonoSingleton<FishSpawner>
         }
         for (int i = 0; i < badFish; i++)
         {
-            SpawnFishInside(-1);
+            SpawnFishInside(Fish.BadFishGroup);
         }
 
         // This list must be rebuilt before any rock spawns, since each rock is placed against the
@@ -286,7 +286,7 @@ public class FishSpawner : MonoSingleton<FishSpawner>
         fish.transform.position = viewObject;
         fish.OutOfBounds += OnOutOfBounds;
 
-        if (group == -1)
+        if (group == Fish.BadFishGroup)
         {
             fish.Bind(group, _badFishSprite);
         }
@@ -300,7 +300,7 @@ public class FishSpawner : MonoSingleton<FishSpawner>
         fish.transform.rotation = Quaternion.Euler(0, 0, UnityEngine.Random.value * 360f);
 
         // Only coloured fish count toward level completion.
-        if (group != -1) _fishCounter[group]++;
+        if (group != Fish.BadFishGroup) _fishCounter[group]++;
     }
 
     private void OnOutOfBounds(Fish fish)

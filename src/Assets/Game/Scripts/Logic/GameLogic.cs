@@ -20,7 +20,7 @@ namespace Assets.Game.Scripts.Logic
             //Check if it is all is right, No fish is found etc.
             if (fish == null || fish.Length == 0) return;
 
-            if (fish.Any(f => f.Group == -1))
+            if (fish.Any(f => f.Group == Fish.BadFishGroup))
             {
                 CaughtBadFish.SafeInvoke(logIfNoCalls: true);
                 return;
