@@ -224,19 +224,19 @@ public class Fish : MonoBehaviour {
 	}
 
 	IEnumerator FishBlink() {
-		int _blinkAmount = 10;
-		float _blinkDuration = .1f;
+		int blinkAmount = 10;
+		float blinkDuration = .1f;
 		var baseColor = _spriteRenderer.material.color;
 
-		Color[] _blinkColors = new[]{
+		Color[] blinkColors = new[]{
 			baseColor,
 			Color.white
 		};
 
 		// Ten steps of 0.1 seconds alternate base colour and white, about one second in total.
-		for (int blinkIndex = 0; blinkIndex < _blinkAmount; ++blinkIndex) {
-			_spriteRenderer.material.color = _blinkColors[blinkIndex % _blinkColors.Length];
-			yield return new WaitForSeconds(_blinkDuration);
+		for (int blinkIndex = 0; blinkIndex < blinkAmount; ++blinkIndex) {
+			_spriteRenderer.material.color = blinkColors[blinkIndex % blinkColors.Length];
+			yield return new WaitForSeconds(blinkDuration);
 		}
 
 		StartCoroutine(FadeCor(1, 0, .3f));

@@ -59,17 +59,17 @@ public class FishSpawner : MonoSingleton<FishSpawner>
 
     private void CreateCorners()
     {
-        var bl = new Vector3(WorldBounds.left, WorldBounds.bottom, 0);
-        CreateCorner(bl);
+        var position = new Vector3(WorldBounds.left, WorldBounds.bottom, 0);
+        CreateCorner(position);
 
-        bl = new Vector3(WorldBounds.left, WorldBounds.top, 0);
-        CreateCorner(bl);
+        position = new Vector3(WorldBounds.left, WorldBounds.top, 0);
+        CreateCorner(position);
 
-        bl = new Vector3(WorldBounds.right, WorldBounds.top, 0);
-        CreateCorner(bl);
+        position = new Vector3(WorldBounds.right, WorldBounds.top, 0);
+        CreateCorner(position);
 
-        bl = new Vector3(WorldBounds.right, WorldBounds.bottom, 0);
-        CreateCorner(bl);
+        position = new Vector3(WorldBounds.right, WorldBounds.bottom, 0);
+        CreateCorner(position);
     }
 
     private void CreateCorner(Vector3 pos)

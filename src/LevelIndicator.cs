@@ -18,17 +18,17 @@ public class LevelIndicator : MonoSingleton<LevelIndicator>
         MonoSingleton<FishSpawner>.instance.LevelProgression += LevelProgressed;
     }
 
-    private void LevelChanged(int i, int req)
+    private void LevelChanged(int level, int req)
     {
-        _levelText.text = i.ToString();
-        _nextLevelText.text = (i + 1).ToString();
+        _levelText.text = level.ToString();
+        _nextLevelText.text = (level + 1).ToString();
         requirement = req;
         // A new level starts with an empty bar and uses the new requirement.
         ResetProgressBar();
     }
-    private void LevelProgressed(int i)
+    private void LevelProgressed(int status)
     {
-        currentStatus = i;
+        currentStatus = status;
         UpdateProgressBar();
     }
     void UpdateProgressBar()
