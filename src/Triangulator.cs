@@ -17,7 +17,7 @@ public class Triangulator
         for (var i = 0; i < points.Length; i++)
         {
             // The z component is dropped; the points are triangulated in the XY plane.
-            _points[i] = (Vector2)points[i];
+            _points[i] = points[i];
         }
     }
     /// <summary>

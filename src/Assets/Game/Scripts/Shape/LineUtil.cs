@@ -49,21 +49,13 @@ namespace Assets.Game.Scripts.Shape {
                 if (yMax1 < l2_y2 || l2_y1 < yMin1)
                     return false;
             }
-            float x1 = l1_x1;
-            float x2 = l1_x2;
-            float x3 = l2_x1;
-            float x4 = l2_x2;
-            float y1 = l1_y1;
-            float y2 = l1_y2;
-            float y3 = l2_y1;
-            float y4 = l2_y2;
 
-            float x = x1 - x3;
-            float A1 = y3 - y4;
-            float B1 = x4 - x3;
-            float y = y1 - y3;
-            float A2 = x2 - x1;
-            float B2 = y2 - y1;
+            float x = l1_x1 - l2_x1;
+            float A1 = l2_y1 - l2_y2;
+            float B1 = l2_x2 - l2_x1;
+            float y = l1_y1 - l2_y1;
+            float A2 = l1_x2 - l1_x1;
+            float B2 = l1_y2 - l1_y1;
 
             float A3 = A1 * x + B1 * y;
             float A4 = -B1 * B2 - A1 * A2;
